@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using sellarel.nive2.effects;
 using System.Text.RegularExpressions;
 
 namespace sellarel.nive2.effects
