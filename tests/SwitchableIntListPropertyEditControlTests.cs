@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using sellarel.nive2.effects;
 using Xunit;
 
 namespace sellarel.nive2.effects.Tests
